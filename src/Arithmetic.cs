@@ -485,15 +485,15 @@ namespace Arithmetic
         }
 
         /// <summary>
-        /// True only when the whole string parses as an unsigned 64-bit number, used to tell
-        /// numeric error results from "AAAA".
+        /// True only when the whole string parses as a signed 64-bit number, used to tell the
+        /// error results "-1", "-2" and "0" from "AAAA".
         /// </summary>
         private bool IsNumber(string str)
         {
             bool result;
             try
             {
-                UInt64 result1 = Convert.ToUInt64(str);
+                Int64 result1 = Convert.ToInt64(str);
                 result = true;
             }
             catch

@@ -95,5 +95,17 @@ namespace ArithmeticTests
         {
             Assert.Equal(0UL, new Arithmetic.Arithmetic().EncryptedCodeToNumber("6" + EncryptedCode.Substring(1)));
         }
+
+        [Fact]
+        public void RejectedTagsAndTagCodesGiveTheirErrorResults()
+        {
+            Arithmetic.Arithmetic arithmetic = new Arithmetic.Arithmetic();
+            Arithmetic.Tag badCoordinate = new Arithmetic.Tag("83.82.0.5", "02", "01", "83.82.1.3", "01", "01");
+            Assert.Equal("-1", arithmetic.TagToTagCode(badCoordinate));
+            Assert.Equal("-1", arithmetic.TagToEmcryptedCode(badCoordinate));
+            Assert.Equal("0", arithmetic.ValidTag(badCoordinate));
+            Assert.Equal(new Arithmetic.Tag(), arithmetic.TagCodeToTag("00000AA00000AA"));
+            Assert.Equal("", arithmetic.TagCodeToEncryptedCode("00000AA00000AA"));
+        }
     }
 }
