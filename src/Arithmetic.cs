@@ -32,9 +32,7 @@ namespace Arithmetic
         public string IsValidTag(Tag t)
         {
             string result = "";
-            // The negation applies only to ipa, so an invalid ipa together with an invalid ipb
-            // falls through to the coordinate check.
-            if (!IsValidIP(t.ipa) && IsValidIP(t.ipb))
+            if (!(IsValidIP(t.ipa) && IsValidIP(t.ipb)))
             {
                 return "-1";
             }
@@ -86,13 +84,13 @@ namespace Arithmetic
             {
                 return false;
             }
-            if (t2 < 0 || t2 > 256)
+            if (t2 < 0 || t2 > 255)
             {
                 return false;
             }
-            // The third section is limited to 0..24, and the second accepts 256; IPToNumber uses
-            // radix 256 for the third section and 24 for the second.
-            if (t3 < 0 || t3 > 24)
+            // The second section runs 0..255 and the third 0..23, the ranges that IPToNumber and
+            // NumberToIP number them in.
+            if (t3 < 0 || t3 > 23)
             {
                 return false;
             }

@@ -107,5 +107,16 @@ namespace ArithmeticTests
             Assert.Equal(new Arithmetic.Tag(), arithmetic.TagCodeToTag("00000AA00000AA"));
             Assert.Equal("", arithmetic.TagCodeToEncryptedCode("00000AA00000AA"));
         }
+
+        [Fact]
+        public void IsValidTagTellsWhyATagIsRejected()
+        {
+            Arithmetic.Arithmetic arithmetic = new Arithmetic.Arithmetic();
+            Assert.Equal("-1", arithmetic.IsValidTag(new Arithmetic.Tag("83.82.0.5", "01", "01", "83.82.1", "01", "01")));
+            Assert.Equal("-1", arithmetic.IsValidTag(new Arithmetic.Tag("x", "01", "01", "y", "01", "01")));
+            Assert.Equal("-1", arithmetic.IsValidTag(new Arithmetic.Tag("83.82.24.0", "01", "01", "83.82.1.3", "01", "01")));
+            Assert.Equal("-2", arithmetic.IsValidTag(new Arithmetic.Tag("83.82.0.5", "01", "01", "83.82.1.3", "01", "02")));
+            Assert.Equal("0", arithmetic.IsValidTag(new Arithmetic.Tag("83.81.0.5", "01", "01", "83.82.1.3", "01", "01")));
+        }
     }
 }
