@@ -601,8 +601,7 @@ namespace Arithmetic
         }
 
         /// <summary>
-        /// Upper-case hex without zero padding, so bytes below 0x10 give one character and the
-        /// result can be shorter than 32 characters.
+        /// The MD5 hash as 32 upper-case hex characters, two for each byte.
         /// </summary>
         public string GetMD5_32(string strData)
         {
@@ -612,7 +611,7 @@ namespace Arithmetic
             byte[] result = md5.ComputeHash(System.Text.Encoding.Default.GetBytes(strData));
             string toreturn = String.Empty;
             for (int i = 0; i < result.Length; i++)
-                toreturn += (result[i].ToString("X"));
+                toreturn += (result[i].ToString("X2"));
             return toreturn;
         }
         public string ValidTag(Tag t)

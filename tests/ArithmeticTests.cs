@@ -91,6 +91,12 @@ namespace ArithmeticTests
         }
 
         [Fact]
+        public void MD5Hash()
+        {
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", new Arithmetic.Arithmetic().GetMD5_32("abc"));
+        }
+
+        [Fact]
         public void EncryptedCodeWithAChangedFillerDigitDecodesToZero()
         {
             Assert.Equal(0UL, new Arithmetic.Arithmetic().EncryptedCodeToNumber("6" + EncryptedCode.Substring(1)));
