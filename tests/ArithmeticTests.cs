@@ -124,5 +124,26 @@ namespace ArithmeticTests
             Assert.Equal("-2", arithmetic.IsValidTag(new Arithmetic.Tag("83.82.0.5", "01", "01", "83.82.1.3", "01", "02")));
             Assert.Equal("0", arithmetic.IsValidTag(new Arithmetic.Tag("83.81.0.5", "01", "01", "83.82.1.3", "01", "01")));
         }
+
+        [Fact]
+        public void AnExactMultipleOf20000TakesTheLastIpbOfItsIpa()
+        {
+            Arithmetic.Arithmetic arithmetic = new Arithmetic.Arithmetic();
+            Arithmetic.Tag tag = arithmetic.TagCodeToTag("00000AA20000AA");
+            Assert.Equal(new Arithmetic.Tag("83.82.0.0", "01", "01", "83.85.6.31", "01", "01"), tag);
+            Assert.Equal(20000UL, arithmetic.TagToNumber(tag));
+            Assert.Equal("83.82.0.1", arithmetic.TagCodeToTag("00000AA20001AA").ipa);
+        }
+
+        [Fact]
+        public void NumbersPast300000000AreRefused()
+        {
+            Arithmetic.Arithmetic arithmetic = new Arithmetic.Arithmetic();
+            Assert.Equal("", arithmetic.NumberToTagCode(300000001));
+            Assert.Equal("-1", arithmetic.NumberToEncryptedCode(300000001));
+            string[] tagCodes = arithmetic.PageCodeToTagCode("02999AA99990AA");
+            Assert.Equal("03000AA00000AA", tagCodes[10]);
+            Assert.Equal("", tagCodes[11]);
+        }
     }
 }
