@@ -373,7 +373,7 @@ namespace Arithmetic
                 }
                 gNumber += strTemp;
             }
-            string jiamiqianhanzhi = "";
+            string mappedPairs = "";
             string strA = a.ToString();
             if (a < 10)
             {
@@ -399,16 +399,16 @@ namespace Arithmetic
             {
                 strE = "0" + e.ToString();
             }
-            jiamiqianhanzhi = strA + strB + strC + strD + strE;
+            mappedPairs = strA + strB + strC + strD + strE;
             int location = e % 10;
-            string jiamihanzhi = gNumber;
+            string encryptedCode = gNumber;
             for (int j = 0; j < 10; j++)
             {
-                jiamihanzhi = jiamihanzhi.Insert(location, jiamiqianhanzhi[j].ToString());
+                encryptedCode = encryptedCode.Insert(location, mappedPairs[j].ToString());
                 location += 2;
             }
-            jiamihanzhi = jiamihanzhi + strE;
-            return jiamihanzhi;
+            encryptedCode = encryptedCode + strE;
+            return encryptedCode;
         }
 
         public ulong EncryptedCodeToNumber(string encryptedCode)
@@ -418,28 +418,28 @@ namespace Arithmetic
                 // The last two digits repeat e, so e % 10 finds where the ten interleaved digits
                 // start.
                 int temp = Convert.ToInt32(encryptedCode.Substring(48, 2)) % 10;
-                int temMemory = temp;
-                string strjiami = "";
-                for (int gcc = 0; gcc < 10; gcc++)
+                int removeAt = temp;
+                string mappedPairs = "";
+                for (int i = 0; i < 10; i++)
                 {
-                    strjiami = strjiami + encryptedCode[temp];
+                    mappedPairs = mappedPairs + encryptedCode[temp];
                     temp = temp + 2;
                 }
                 string str = encryptedCode;
                 // Each removal shifts the rest left, so advancing by one removes the next inserted
                 // digit, which sat two places further in the original string.
-                for (int gcc = 0; gcc < 10; gcc++)
+                for (int i = 0; i < 10; i++)
                 {
-                    str = str.Remove(temMemory, 1);
-                    temMemory++;
+                    str = str.Remove(removeAt, 1);
+                    removeAt++;
                 }
                 str = str.Substring(0, 38);
                 string tempprenum = encryptedCode.Substring(48, 2);
                 int prenum = Convert.ToInt32(tempprenum);
                 string gNumber1 = "";
-                for (int gcc = prenum; gcc < prenum + 19; gcc++)
+                for (int i = prenum; i < prenum + 19; i++)
                 {
-                    int temp1 = gcc;
+                    int temp1 = i;
                     if (temp1 > 99)
                     {
                         temp1 = temp1 - 100;
@@ -456,11 +456,11 @@ namespace Arithmetic
                 // code decodes to 0.
                 if (str == gNumber1)
                 {
-                    string a = strjiami.Substring(0, 2);
-                    string b = strjiami.Substring(2, 2);
-                    string c = strjiami.Substring(4, 2);
-                    string d = strjiami.Substring(6, 2);
-                    string e = strjiami.Substring(8, 2);
+                    string a = mappedPairs.Substring(0, 2);
+                    string b = mappedPairs.Substring(2, 2);
+                    string c = mappedPairs.Substring(4, 2);
+                    string d = mappedPairs.Substring(6, 2);
+                    string e = mappedPairs.Substring(8, 2);
                     // GetLocation inverts rand, turning each mapped pair back into its original
                     // two digits.
                     string A1 = GetLocation(Convert.ToInt32(a));
