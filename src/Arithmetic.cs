@@ -252,15 +252,15 @@ namespace Arithmetic
         /// </summary>
         public ulong TagToNumber(Tag t)
         {
-            string len = IsValidTag(t);
+            string validity = IsValidTag(t);
             ulong result = 0;
             // IsValidTag returns "-1", "-2" or "0" for rejected tags, all numeric, while "AAAA" is
             // not.
-            if (IsNumber(len))
+            if (IsNumber(validity))
             {
                 result = 0;
             }
-            else if (len == "AAAA")
+            else if (validity == "AAAA")
             {
                 result = ((PatternNumber(t.ipa, beginingIPa_AAAA) - 1) * 20000) + PatternNumber(t.ipb, beginingIPb_AAAA);
             }
@@ -503,8 +503,8 @@ namespace Arithmetic
 
         public string TagToTagCode(Tag t)
         {
-            string len = IsValidTag(t);
-            if (IsNumber(len))
+            string validity = IsValidTag(t);
+            if (IsNumber(validity))
             {
                 return "-1";
             }
@@ -516,8 +516,8 @@ namespace Arithmetic
 
         public Tag TagCodeToTag(string tagCode)
         {
-            string len = IsValidTagCode(tagCode);
-            if (IsNumber(len))
+            string validity = IsValidTagCode(tagCode);
+            if (IsNumber(validity))
             {
                 return new Tag();
             }
@@ -542,8 +542,8 @@ namespace Arithmetic
 
         public string TagCodeToEncryptedCode(string tagCode)
         {
-            string len = IsValidTagCode(tagCode);
-            if (IsNumber(len))
+            string validity = IsValidTagCode(tagCode);
+            if (IsNumber(validity))
             {
                 return "";
             }
@@ -555,8 +555,8 @@ namespace Arithmetic
 
         public string TagToEmcryptedCode(Tag t)
         {
-            string len = IsValidTag(t);
-            if (IsNumber(len))
+            string validity = IsValidTag(t);
+            if (IsNumber(validity))
             {
                 return "-1";
             }
@@ -626,14 +626,14 @@ namespace Arithmetic
         }
 
         /// <summary>
-        /// Index of munber in rand as two digits; when no entry matches, the result is "".
+        /// Index of number in rand as two digits; when no entry matches, the result is "".
         /// </summary>
-        private string GetLocation(int munber)
+        private string GetLocation(int number)
         {
             string Location = "";
             for (int i = 0; i < rand.Length; i++)
             {
-                if (munber == rand[i])
+                if (number == rand[i])
                 {
                     Location = i.ToString();
                 }
