@@ -1,5 +1,4 @@
 using System;
-using Arithmetic;
 
 namespace Arithmetic
 {
@@ -313,14 +312,12 @@ namespace Arithmetic
         /// </summary>
         public ulong TagCodeToNumber(string tagCode)
         {
-            ulong result = 0;
             string[] parts = new string[2];
             parts[0] = tagCode.Substring(0, 5);
             parts[1] = tagCode.Substring(7, 5);
             int part1 = Convert.ToInt32(parts[0]);
             int part2 = Convert.ToInt32(parts[1]);
-            result = unchecked((ulong)part1) * 100000 + unchecked((ulong)part2);
-            return result;
+            return (ulong)part1 * 100000 + (ulong)part2;
         }
 
         public string NumberToEncryptedCode(ulong tagNumber)
@@ -373,7 +370,6 @@ namespace Arithmetic
                 }
                 gNumber += strTemp;
             }
-            string mappedPairs = "";
             string strA = a.ToString();
             if (a < 10)
             {
@@ -399,7 +395,7 @@ namespace Arithmetic
             {
                 strE = "0" + e.ToString();
             }
-            mappedPairs = strA + strB + strC + strD + strE;
+            string mappedPairs = strA + strB + strC + strD + strE;
             int location = e % 10;
             string encryptedCode = gNumber;
             for (int j = 0; j < 10; j++)
@@ -434,8 +430,7 @@ namespace Arithmetic
                     removeAt++;
                 }
                 str = str.Substring(0, 38);
-                string tempprenum = encryptedCode.Substring(48, 2);
-                int prenum = Convert.ToInt32(tempprenum);
+                int prenum = Convert.ToInt32(encryptedCode.Substring(48, 2));
                 string gNumber1 = "";
                 for (int i = prenum; i < prenum + 19; i++)
                 {
@@ -491,7 +486,7 @@ namespace Arithmetic
             bool result;
             try
             {
-                Int64 result1 = Convert.ToInt64(str);
+                Convert.ToInt64(str);
                 result = true;
             }
             catch
@@ -616,8 +611,7 @@ namespace Arithmetic
         }
         public string ValidTag(Tag t)
         {
-            string result = "";
-            result = TagToEmcryptedCode(t);
+            string result = TagToEmcryptedCode(t);
             if (result == "-1")
             {
                 result = "0";
