@@ -3,7 +3,7 @@ using Xunit;
 namespace ArithmeticTests
 {
     /// <summary>
-    /// One test a job of ../shared/jobs.md, on its worked values, through the library as a caller
+    /// One test a job listed in the README, on its worked values, through the library as a caller
     /// uses it; then the rules the jobs rest on.
     /// </summary>
     public class ArithmeticTests
